@@ -243,6 +243,7 @@ namespace QBTree
 			m_Fun = objMain;
 			objMain.funName = "main";
 			_Subs = new ArrayList();
+			_GloblVars = new ArrayList();
 			_Subs.Add(objMain);
 			while(int_line  <= m_Codes.Count)  //遍历m_Codes中的所有语句
 			{
@@ -607,10 +608,12 @@ namespace QBTree
 				else
 				{
 					// In the one-line form, the text after "then" is parsed as the single
-					// true-branch statement.
-					code = code.Substring(code.IndexOf("then")+4);
+					// true-branch statement. That call steps past the IF line, so int_line is
+					// stepped back to keep the increment below from skipping the next line.
+					code = code.Substring(code.IndexOf("then")+4).Trim();
 					m_clsTempState = m_clsPrevState;
 					m_clsNowState = ConversionCode(code,objIFState.TureParts);
+					int_line --;
 					if(m_clsNowState != null)
 					{
 						if(objIFState.TureParts.Count!=0)
@@ -866,6 +869,8 @@ namespace QBTree
 				{
 					string tmpVarStr = code.Replace("print","").Trim();
 					CLSVariable tmpvar = null;
+					// Stays empty for an unknown name, so the .ic can still be written.
+					objPrintState.Expression = "";
 					//查找参数变量是否存在
 					for(int i=0;i<m_Fun.Args.Count;i++)
 					{
@@ -1059,52 +1064,13 @@ namespace QBTree
 			// Lets true and false in translated expressions compile as 1 and 0.
 			sw.WriteLine("#define true 1");
 			sw.WriteLine("#define false 0");
+			// The global constants are declared once, before the first function.
+			WriteVarious(GloblVars,sw);
 			foreach(CLSFunction fun in Subs)
 			{
 				sw.WriteLine(FormatCode(GetFunStr(fun)));
 				sw.WriteLine(FormatCode("{"));
-				for(int i=0;i<fun.Various.Count;i++)
-				{
-					string str = "";
-					switch(((CLSVariable)(fun.Various[i])).Type)
-					{
-						case EnumDataType.Integer:
-							str = str + "int ";
-							str += ((CLSVariable)(fun.Various[i])).Name;
-							break;
-						case EnumDataType.Float:
-							str = str + "float ";
-							str += ((CLSVariable)(fun.Various[i])).Name;
-							break;
-						case EnumDataType.Long:
-							str = str + "long ";
-							str += ((CLSVariable)(fun.Various[i])).Name;
-							break;
-						// A Char local is reported in ReStr as unsupported.
-						case EnumDataType.Char:
-							str = str + "char ";
-							ReStr += "程序不支持字符变量！\n";
-							break;
-						case EnumDataType.String:
-							str = str + "char ";
-							str = str + ((CLSVariable)(fun.Various[i])).Name + "[]";
-							break;
-					}
-					// Constants carry a Value and become initialised declarations: const s="hi"
-					// gives char s[]="hi";.
-					if(((CLSVariable)(fun.Various[i])).Value != null)
-					{
-						if(((CLSVariable)(fun.Various[i])).Type == EnumDataType.String)
-							str = str + "=\"" + ((CLSVariable)(fun.Various[i])).Value.ToString() + "\";";
-						else if(((CLSVariable)(fun.Various[i])).Type == EnumDataType.Char)
-							str = str + "='" + ((CLSVariable)(fun.Various[i])).Value.ToString() + "';";
-						else
-							str = str + "=" + ((CLSVariable)(fun.Various[i])).Value.ToString() + ";";
-					}
-					else
-						str += ";";
-					sw.WriteLine(FormatCode(str));
-				}
+				WriteVarious(fun.Various,sw);
 				for(int i=0;i<fun.Statements.Count;i++)
 				{
 					if(fun.Statements[i] is CLSForState)
@@ -1148,6 +1114,56 @@ namespace QBTree
 				sw.WriteLine(FormatCode("}"));
 			}
 			sw.Close();
+		}
+		/// <summary>
+		/// 写出变量声明
+		/// </summary>
+		/// <param name="various">ArrayList类型，变量集合</param>
+		/// <param name="sw">StreamWriter类型，中间代码文件流</param>
+		private void WriteVarious(ArrayList various,StreamWriter sw)
+		{
+			for(int i=0;i<various.Count;i++)
+			{
+				string str = "";
+				switch(((CLSVariable)(various[i])).Type)
+				{
+					case EnumDataType.Integer:
+						str = str + "int ";
+						str += ((CLSVariable)(various[i])).Name;
+						break;
+					case EnumDataType.Float:
+						str = str + "float ";
+						str += ((CLSVariable)(various[i])).Name;
+						break;
+					case EnumDataType.Long:
+						str = str + "long ";
+						str += ((CLSVariable)(various[i])).Name;
+						break;
+					// A Char local is reported in ReStr as unsupported.
+					case EnumDataType.Char:
+						str = str + "char ";
+						ReStr += "程序不支持字符变量！\n";
+						break;
+					case EnumDataType.String:
+						str = str + "char ";
+						str = str + ((CLSVariable)(various[i])).Name + "[]";
+						break;
+				}
+				// Constants carry a Value and become initialised declarations: const s="hi"
+				// gives char s[]="hi";.
+				if(((CLSVariable)(various[i])).Value != null)
+				{
+					if(((CLSVariable)(various[i])).Type == EnumDataType.String)
+						str = str + "=\"" + ((CLSVariable)(various[i])).Value.ToString() + "\";";
+					else if(((CLSVariable)(various[i])).Type == EnumDataType.Char)
+						str = str + "='" + ((CLSVariable)(various[i])).Value.ToString() + "';";
+					else
+						str = str + "=" + ((CLSVariable)(various[i])).Value.ToString() + ";";
+				}
+				else
+					str += ";";
+				sw.WriteLine(FormatCode(str));
+			}
 		}
 		/// <summary>
 		/// 创建while语句块的中间代码
