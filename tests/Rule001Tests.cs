@@ -12,7 +12,7 @@ public class Rule001Tests
 		Match match = new Match(rule.CreateGame());
 		rule.CreateEvent();
 		string shown = null;
-		// The notice is modal: a timer on its message loop reads it and closes it.
+		// The notice is modal: a timer on its message loop reads it (under Mono a form, its text in msgbox_text) and closes it.
 		using (Timer timer = new Timer { Interval = 100 })
 		{
 			timer.Tick += delegate
