@@ -39,7 +39,7 @@ public class QBasicTests : IDisposable
 	{
 		QBasic basic = Parse("DIM a AS INTEGER", "DIM i AS INTEGER", "a = 5", "PRINT \"hi\"",
 			"FOR i = 10 TO 1 STEP -2", "a = a + i", "NEXT i",
-			"IF a > 1 THEN PRINT a",
+			"IF a > 1 THEN PRINT a", "IF a > 1 THEN a = a - 1", "IF a > 1 THEN motor 0, a",
 			"IF a > 3 THEN", "CALL show(a)", "ELSEIF a > 1 THEN", "a = 1", "ELSE", "a = 0", "END IF",
 			"WHILE a > 0", "a = a - 1", "WEND",
 			"DO WHILE a < 5", "a = total(a)", "LOOP",
@@ -50,7 +50,7 @@ public class QBasicTests : IDisposable
 		Assert.Equal(string.Join("\n", "#define true 1", "#define false 0",
 			"void main()", "{", "int a;", "int i;", "a=(int)(5);", "printf( \"hi\");",
 			"for(i = 10;i>=1;i-=2)", "{", "a=(int)(a + i);", "}",
-			"if(a > 1)", "{", "printf(\"%d\",a);", "}",
+			"if(a > 1)", "{", "printf(\"%d\",a);", "}", "if(a > 1)", "{", "a=(int)(a - 1);", "}", "if(a > 1)", "{", "motor(0, a);", "}",
 			"if(a > 3)", "{", "show((a));", "}", "else", "{", "if(a > 1)", "{", "a=(int)(1);", "}", "else", "{", "a=(int)(0);", "}", "}",
 			"while(a > 0)", "{", "a=(int)(a - 1);", "}",
 			"while(a < 5)", "{", "a=(int)(total(a));", "}", "}",

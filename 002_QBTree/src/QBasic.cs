@@ -531,7 +531,8 @@ namespace QBTree
 		private CLSStatement ConversionCode(string code,object parent)
 		{
 			// Parses one statement and advances int_line past everything it consumed, including
-			// block end lines. Several branches read m_Codes[int_line-1] rather than code.
+			// block end lines. Several branches take the statement's Code from m_Codes[int_line-1]
+			// rather than code, and so does the Expression of a call whose name is followed by "(".
 			// Comments and DIM lines return null because they produce no statement.
 			int index = 0;
 			char[] str = new char[30];
@@ -969,7 +970,7 @@ namespace QBTree
 				objFunState = new CLSStatement();
 				objFunState.FunctionName = word;
 				objFunState.Code = m_Codes[int_line - 1].ToString();
-				objFunState.Expression = word + "(" + m_Codes[int_line - 1].ToString().Remove(0,word.Length).Trim() + ")";
+				objFunState.Expression = word + "(" + code.Remove(0,word.Length).Trim() + ")";
 				if(m_clsPrevState!=null)
 					objFunState.PrevStatement = m_clsPrevState;
 				if(objFunState.PrevStatement!=null)
@@ -1034,7 +1035,7 @@ namespace QBTree
 				// Anything else, such as an assignment, is kept verbatim. CheckExpVar later adds a
 				// cast if the target is declared.
 				tmpNomalState = new CLSStatement();
-				tmpNomalState.Expression = (string)m_Codes[int_line - 1];
+				tmpNomalState.Expression = code;
 				if(m_clsPrevState!=null)
 					tmpNomalState.PrevStatement = m_clsPrevState;
 				if(tmpNomalState.PrevStatement!=null)
