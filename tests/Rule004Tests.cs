@@ -47,12 +47,15 @@ public class Rule004Tests : IDisposable
 		m_Match.Step(500, ActionState.Entering);
 		Assert.Equal("", BoardText().Text);
 		m_Match.Step(500, ActionState.Leaving);
+		m_Match.Step(500, ActionState.Entering);
+		Assert.Equal("", BoardText().Text);
+		m_Match.Step(500, ActionState.Leaving);
 
 		m_Match.Fire.PutOff(m_Match.Robot);
-		Assert.Equal("此次运行,脱轨1次", BoardText().Text);
+		Assert.Equal("此次运行,脱轨2次", BoardText().Text);
 		BoardText().Text = "";
 		m_Match.End.ReportState(m_Match.Robot, ActionState.Back);
-		Assert.Equal("此次运行,脱轨1次", BoardText().Text);
+		Assert.Equal("此次运行,脱轨2次", BoardText().Text);
 		Assert.True(m_Match.Game.IsSimulationStopped);
 	}
 

@@ -287,6 +287,7 @@ namespace Rule
                     this.m_outTimes++;
                 }
                 this.m_outTimesStep = 0;
+                this.m_TimeOut = 0L;
                 this.m_showDlg = true;
             }
             this.m_PointChecked++;
