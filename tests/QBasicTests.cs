@@ -69,6 +69,60 @@ public class QBasicTests : IDisposable
 			"void show(int n)", "{", "int b;", "b=(int)(n + k);", "}"), Translation(basic));
 	}
 
+	[Fact]
+	public void ConditionsKeepTheCOperatorsAndWholeNames()
+	{
+		QBasic basic = Parse("DIM score AS INTEGER", "DIM color AS INTEGER",
+			"IF score <> 1 AND color > 0 THEN", "score = 0", "END IF",
+			"WHILE score < 5 OR color = 2", "score = score + 1", "WEND",
+			"DO WHILE score <> 0 AND color <> 0", "score = 0", "LOOP");
+
+		Assert.Equal(string.Join("\n", "#define true 1", "#define false 0", "void main()", "{", "int score;", "int color;",
+			"if(score != 1 && color > 0)", "{", "score=(int)(0);", "}",
+			"while(score < 5 || color == 2)", "{", "score=(int)(score + 1);", "}",
+			"while(score != 0 && color != 0)", "{", "score=(int)(0);", "}", "}"), Translation(basic));
+	}
+
+	[Fact]
+	public void TranslatesSuffixesPlainNamesAndHeadersWithoutParameters()
+	{
+		QBasic basic = Parse("SUB show", "PRINT \"x\"", "END SUB",
+			"DIM count", "DIM a%", "DIM dist AS INTEGER",
+			"IF dist > 0 THEN", "DIM b AS INTEGER", "b = dist", "END IF",
+			"a% = 1", "count=dist", "PRINT a%", "CALL show",
+			"FUNCTION one()", "one = 1", "END FUNCTION",
+			"FUNCTION half(n)", "half = n / 2", "END FUNCTION",
+			"FUNCTION two%", "two = 2", "END FUNCTION");
+
+		Assert.Equal(string.Join("\n", "#define true 1", "#define false 0",
+			"void main()", "{", "int count;", "int a;", "int dist;", "int b;",
+			"if(dist > 0)", "{", "b=(int)(dist);", "}", "a=(int)(1);", "count=(int)(dist);", "printf(\"%d\",a);", "show();", "}",
+			"void show()", "{", "printf( \"x\");", "}",
+			"int one()", "{", "int one;", "one=(int)(1);", "return one;", "}",
+			"int half(int n)", "{", "int half;", "half=(int)(n / 2);", "return half;", "}",
+			"int two()", "{", "int two;", "two=(int)(2);", "return two;", "}"), Translation(basic));
+	}
+
+	[Fact]
+	public void RelativeSourcePathWritesTheTranslationBesideTheSource()
+	{
+		File.WriteAllLines(Path.Combine(m_Folder, "robot.bas"), new[] { "beep" });
+		string current = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(m_Folder);
+		try
+		{
+			QBasic basic = new QBasic();
+			basic.CodePath = "robot.bas";
+			basic.Parse();
+			Assert.Equal("robot.ic", basic.RePath);
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(current);
+		}
+		Assert.True(File.Exists(Path.Combine(m_Folder, "robot.ic")));
+	}
+
 	[Theory]
 	[InlineData("b = 1", "\"b = 1\"中变量: b 未定义！")]
 	[InlineData("CALL nosuch(a)", "nosuch函数/过程不存在！\n")]

@@ -385,7 +385,7 @@ namespace QBTree
 			_ElseParts = new ArrayList();
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (_TureParts != null)
 			{
@@ -530,7 +530,7 @@ namespace QBTree
 			_whileParts = new ArrayList();
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (_whileParts != null)
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace QBTree
@@ -45,6 +46,7 @@ namespace QBTree
 		/// comparisons would be taken as assignments.
 		/// </summary>
 		private string[] m_DefKey = new string[]{"<=",">=","="};  //通用带述符数组
+		private char[] m_TypeKeys = new char[]{'#','!','$','%','&'};  //变量名的类型结束符数组
 		#region 属性定义
 		/// <summary>
 		/// QuickBasic代码文件路径
@@ -194,7 +196,7 @@ namespace QBTree
 				}
 				// A missing file raises FileNotFoundException, which is an IOException, so it is
 				// caught below and rethrown as a plain IOException carrying only the message.
-				FileStream fsRead = new FileStream(_CodePath,FileMode.Open);
+				FileStream fsRead = new FileStream(_CodePath,FileMode.Open,FileAccess.Read);
 				StreamReader sr = new StreamReader(fsRead);
 				string tmpStr = sr.ReadLine();
 				while(tmpStr != null )
@@ -263,10 +265,10 @@ namespace QBTree
 					m_clsOwnerFun.Add(objSub);
 					// The "(" must follow the name directly: this call consumes it and the next
 					// reads the first argument character. "sub show(a%)" gives funArgStr "a%", and
-					// "sub show()" gives "".
+					// "sub show()" and "sub show" give "".
 					Getchc(ref tmpindex,m_Codes[int_line-1].ToString());
 					tmpChar = Getchc(ref tmpindex,(string)m_Codes[int_line-1]);//取得这条语句的“(”
-					while(tmpChar!=')')
+					while(tmpChar!=')' && tmpChar!='\0')
 					{
 						funArgStr += tmpChar;
 						tmpChar = Getchc(ref tmpindex,(string)m_Codes[int_line-1]);//取得这条语句的“)”
@@ -361,8 +363,10 @@ namespace QBTree
 					m_clsOwnerFun.Add(objFun);
 					// The character after the name is the return type suffix: "function
 					// total%(n%)" gives '%' and an Integer return value. The "(" follows it and is
-					// consumed by the next Getchc.
+					// consumed by the next Getchc. Without a suffix the "(" is left for that call.
 					tmpChar = Getchc(ref tmpindex,m_Codes[int_line-1].ToString());//取得函数的返回值类型_一
+					if(tmpChar == '(')
+						tmpindex --;
 					if(tmpChar != (char)0)
 					{
 						if(objFun.RetVal == null)
@@ -392,7 +396,7 @@ namespace QBTree
 					objFun.Various.Add(objFun.RetVal);
 					Getchc(ref tmpindex,m_Codes[int_line-1].ToString());
 					tmpChar = Getchc(ref tmpindex,(string)m_Codes[int_line-1]);//取得这条语句的“(”
-					while(tmpChar!=')')
+					while(tmpChar!=')' && tmpChar!='\0')
 					{
 						funArgStr += tmpChar;
 						tmpChar = Getchc(ref tmpindex,(string)m_Codes[int_line-1]);//取得这条语句的“)”
@@ -503,6 +507,7 @@ namespace QBTree
 					// to main.
 					if(UnMain)
 					{
+						m_Fun = objMain;
 						CLSStatement prestate = m_clsPrevState;
 						m_clsNowState = ConversionCode(m_Codes[int_line - 1].ToString(),objMain);
 						if(m_clsNowState != null)
@@ -573,8 +578,8 @@ namespace QBTree
 				// GetExpStr turns into "a==1", so the result is "if(a==1)".
 				strExp = code.Trim().Substring(2,code.IndexOf("then")-2);
 				strExp = GetExpStr(strExp).Trim();
-				strExp = strExp.Replace("and","&&");
-				strExp = strExp.Replace("or","||");
+				strExp = Regex.Replace(strExp,@"\band\b","&&");
+				strExp = Regex.Replace(strExp,@"\bor\b","||");
 				objIFState.Expression = "if(" + strExp + ")";
 				#endregion
 
@@ -786,8 +791,8 @@ namespace QBTree
 					// reading exactly "loop".
 					strExp = code.Trim().Substring(5,code.Trim().Length-5);
 					strExp = GetExpStr(strExp).Trim();
-					strExp = strExp.Replace("and","&&");
-					strExp = strExp.Replace("or","||");
+					strExp = Regex.Replace(strExp,@"\band\b","&&");
+					strExp = Regex.Replace(strExp,@"\bor\b","||");
 					objDoState.Expression = "while(" + strExp + ")";
 					#endregion
 
@@ -831,8 +836,8 @@ namespace QBTree
 				// "wend".
 				strExp = code.Trim().Substring(5,code.Trim().Length-5);
 				strExp = GetExpStr(strExp).Trim();
-				strExp = strExp.Replace("and","&&");
-				strExp = strExp.Replace("or","||");
+				strExp = Regex.Replace(strExp,@"\band\b","&&");
+				strExp = Regex.Replace(strExp,@"\bor\b","||");
 				objWhileState.Expression = "while(" + strExp + ")";
 				#endregion
 
@@ -861,21 +866,22 @@ namespace QBTree
 				objPrintState.LineNo = int_line;
 				objPrintState.ID = int_line-1;
 				// A quoted argument passes through as printf("..."). Otherwise the argument must
-				// be a single variable, looked up in the arguments and then the locals of m_Fun,
-				// the function whose body is being read. Its type picks the format: an Integer n
-				// gives printf("%d",n). An unknown name adds a message to ReStr.
+				// be a single variable, looked up without its type suffix in the arguments and then
+				// the locals of m_Fun, the function whose body is being read. Its type picks the
+				// format: an Integer n gives printf("%d",n). An unknown name adds a message to ReStr.
 				if(code.Replace("print","").Trim().StartsWith("\""))
 					objPrintState.Expression = code.Replace("print","printf(").Trim() + ")";
 				else
 				{
 					string tmpVarStr = code.Replace("print","").Trim();
+					string tmpVarName = tmpVarStr.TrimEnd(m_TypeKeys);
 					CLSVariable tmpvar = null;
 					// Stays empty for an unknown name, so the .ic can still be written.
 					objPrintState.Expression = "";
 					//查找参数变量是否存在
 					for(int i=0;i<m_Fun.Args.Count;i++)
 					{
-						if(((CLSVariable)m_Fun.Args[i]).Name == tmpVarStr)
+						if(((CLSVariable)m_Fun.Args[i]).Name == tmpVarName)
 						{
 							tmpvar = (CLSVariable)m_Fun.Args[i];
 							break;
@@ -886,7 +892,7 @@ namespace QBTree
 						//查找在过程、函数里变量Various是否存在
 						for(int j=0;j<m_Fun.Various.Count;j++)
 						{
-							if(((CLSVariable)m_Fun.Various[j]).Name == tmpVarStr)
+							if(((CLSVariable)m_Fun.Various[j]).Name == tmpVarName)
 							{
 								tmpvar = (CLSVariable)m_Fun.Various[j];
 								break;
@@ -935,7 +941,7 @@ namespace QBTree
 				ArrayList tmparraylist = new ArrayList();
 				tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
 				if(tmparraylist.Count!=0)
-					((CLSFunction)m_clsOwnerFun[m_clsOwnerFun.Count-1]).Various.AddRange(tmparraylist);
+					m_Fun.Various.AddRange(tmparraylist);
 				int_line ++;
 				index = 0;
 				return null;
@@ -987,8 +993,8 @@ namespace QBTree
 			else if(Getchc(ref index,code) == '(')     //判断是否为函数或自定义函数
 			{
 				// Each test in this chain calls Getchc and so advances index. This branch saw the
-				// character right after the word, and the suffix test below sees the one after
-				// that.
+				// character right after the word, and the suffix test below looks at that same
+				// character and takes its branch only when a "(" follows it.
 				tmpNomalState = new CLSStatement();
 				tmpNomalState.FunctionName = word;
 				tmpNomalState.Code = ((string)m_Codes[int_line - 1]);
@@ -1008,27 +1014,24 @@ namespace QBTree
 				return tmpNomalState;
 			}
 
-			else if(IsTypeKey(Getchc(ref index,code)) != '\0')       //判断是否自定义函数
+			else if(IsTypeKey(code[index-1]) != '\0' && Getchc(ref index,code) == '(')       //判断是否自定义函数
 			{
-				if(Getchc(ref index,code) == '(')
+				tmpNomalState = new CLSStatement();
+				tmpNomalState.FunctionName = word;
+				// Removes every occurrence of the suffix character from the stored line.
+				tmpNomalState.Code = ((string)m_Codes[int_line - 1]).Replace(code[index-1].ToString(),"");
+				if(m_clsPrevState!=null)
+					tmpNomalState.PrevStatement = m_clsPrevState;
+				if(tmpNomalState.PrevStatement!=null)
 				{
-					tmpNomalState = new CLSStatement();
-					tmpNomalState.FunctionName = word;
-					// Removes every occurrence of the suffix character from the stored line.
-					tmpNomalState.Code = ((string)m_Codes[int_line - 1]).Replace(code[index-1].ToString(),"");
-					if(m_clsPrevState!=null)
-						tmpNomalState.PrevStatement = m_clsPrevState;
-					if(tmpNomalState.PrevStatement!=null)
-					{
-						tmpNomalState.PrevStatement.NextStatement = tmpNomalState;
-					}
-					tmpNomalState.Owner = parent;
-					tmpNomalState.ID = int_line-1;
-					tmpNomalState.LineNo = int_line;
-					m_clsPrevState = tmpNomalState;
-					int_line ++;
-					return tmpNomalState;
+					tmpNomalState.PrevStatement.NextStatement = tmpNomalState;
 				}
+				tmpNomalState.Owner = parent;
+				tmpNomalState.ID = int_line-1;
+				tmpNomalState.LineNo = int_line;
+				m_clsPrevState = tmpNomalState;
+				int_line ++;
+				return tmpNomalState;
 			}
 			else
 			{
@@ -1425,7 +1428,8 @@ namespace QBTree
 		private string FormatCode(string code)
 		{
 			// Removes the suffixes #, &, !, $ and % outside string literals and keeps them inside.
-			// a% = b# + 1 becomes a = b + 1, while "50%" in quotes is kept.
+			// a% = b# + 1 becomes a = b + 1, while "50%" in quotes is kept. The C operators "&&"
+			// and "!=" are kept.
 			string funRt="";
 			for(int i=0;i<code.Length;i++)
 			{
@@ -1446,10 +1450,12 @@ namespace QBTree
 				{
 					if(IsString)
 						funRt += code[i].ToString();
+					else if(code.Substring(i+1).StartsWith("&"))
+						funRt += code[i].ToString() + code[++i].ToString();
 				}
 				else if(code[i] =='!')
 				{
-					if(IsString)
+					if(IsString || (code.Substring(i+1).StartsWith("=") && !code.Substring(i+1).StartsWith("==")))
 						funRt += code[i].ToString();
 				}
 				else if(code[i] =='$')
@@ -1476,17 +1482,20 @@ namespace QBTree
 		/// <returns></returns>
 		private XmlDocument LoadXml(string strPath)
 		{
-			// Sets the current directory to the application folder before the file is opened.
+			// Sets the current directory to the application folder while the file is read, and
+			// back afterwards, so a relative source path still names the source's folder.
+			string strCurrent = Directory.GetCurrentDirectory();
 			Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 			XmlDocument xdMyDoc = new XmlDocument();
 			// With no resolver, external entities and DTDs referenced by the file are not fetched.
 			xdMyDoc.XmlResolver = null;
-			FileStream fsPlugIns = new FileStream(strPath,FileMode.Open);
+			FileStream fsPlugIns = new FileStream(strPath,FileMode.Open,FileAccess.Read);
 			XmlTextReader tdrPlugIns = new XmlTextReader(fsPlugIns);
 			tdrPlugIns.XmlResolver = null;
 			xdMyDoc.Load(tdrPlugIns);
 			fsPlugIns.Close();
 			tdrPlugIns.Close();
+			Directory.SetCurrentDirectory(strCurrent);
 			return xdMyDoc;
 		}
 		/// <summary>
@@ -1767,8 +1776,9 @@ namespace QBTree
 		private ArrayList GetDefVars(string strDef)  //返回定义语句的变量集合
 		{
 			// Handles three forms by token count. "dim a%" takes its type from the suffix, which
-			// is then removed. "dim a as integer" names the type. "dim s as string * 20" also sets
-			// Max to 20. Any other count keeps the name as written, with no type set.
+			// is then removed, and "dim a" keeps its name. "dim a as integer" names the type.
+			// "dim s as string * 20" also sets Max to 20. Any other count keeps the name as
+			// written, with no type set.
 			ArrayList tmp_va = new ArrayList();
 			string[] strArr = strDef.Split(' ');
 			string[] strArr1 = strArr[1].Split(',');//带分隔符的变量集合
@@ -1778,7 +1788,7 @@ namespace QBTree
 				tmpVar.Name = strArr1[i];
 				if(strArr.Length == 2)//没有指定数据类型和大小
 				{
-					tmpVar.Name = strArr1[i].Remove(strArr1[i].Length-1,1);
+					tmpVar.Name = strArr1[i].TrimEnd(m_TypeKeys);
 					// The suffix comes from the last character of the whole list, so "dim a%,b!"
 					// gives a and b, both Float.
 					switch(strArr[1][strArr[1].Length-1])
@@ -1980,7 +1990,8 @@ namespace QBTree
 		private bool IsFunction(string strCode)
 		{
 			// True when the first word names a sub, function or funs.xml entry, or when the rest
-			// of the line does not start with "=". "beep" is a call and "x = 5" is not.
+			// of the line, past a type suffix, does not start with "=". "beep" is a call and
+			// "x = 5" and "x% = 5" are not.
 			int index = 0;
 			string word = GetstrWord(strCode,ref index).Trim();
 			bool rt = false;
@@ -1998,7 +2009,7 @@ namespace QBTree
 						rt = true;
 				}
 			}
-			if(!rt && !strCode.Replace(word,"").Trim().StartsWith("="))
+			if(!rt && !strCode.Replace(word,"").Trim().TrimStart(m_TypeKeys).Trim().StartsWith("="))
 			{
 				rt = true;
 			}
