@@ -47,7 +47,7 @@ namespace Rule
             }
             catch (Exception e)
             {
-                return ("error:" + e.Message + "\r");
+                throw new CryptographicException("error:" + e.Message + "\r", e);
             }
         }
     }

@@ -191,6 +191,7 @@ namespace Rule
                     robot = Owner.Scene.AllSceneObjects.RenderObjects[i] as CLSRobot;
                     if (robot != null && robot.ControlFile != string.Empty)
                     {
+                        tokenCount = 0;
 
                         using (StreamReader sr = new StreamReader(robot.ControlFile))
                         {
@@ -198,7 +199,7 @@ namespace Rule
                             sr.Close();
                         }
 
-                        if (code == string.Empty) return;
+                        if (code == string.Empty) continue;
 
                         ICharStream input = new ANTLRStringStream(code);
                         CLexer lexer = new CLexer(input);
@@ -226,7 +227,7 @@ namespace Rule
 
         private void Init()
         {
-            System.IO.File.Delete(UserRule.RESULT);
+            System.IO.File.Delete(System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\" + UserRule.RESULT);
             this.m_outTimes = 0;
             this.m_outTimesStep = 0;
             this.m_TimeOut = 0L;
