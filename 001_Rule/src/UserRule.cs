@@ -44,7 +44,8 @@ namespace Rule
 			return Owner;
 		}
 		/// <summary>
-		/// Does nothing before CreateGame sets Owner; each call adds one more time-up handler.
+		/// Does nothing before CreateGame sets Owner; each call adds one more time-up handler, and
+		/// DeleteEvent takes one away.
 		/// </summary>
 		public void CreateEvent()
 		{
@@ -60,6 +61,7 @@ namespace Rule
 		{
 			if(Owner != null)
 			{
+				Owner.Time.TimeArraved	-= new NSTRSS.GameLib.TimeArravedHandle(Time_Arraved);
 				for(int i=0;i<Owner.Scene.AllSceneObjects.RenderObjects.Count;i++)
 				{
 				}
