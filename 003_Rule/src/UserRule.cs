@@ -253,7 +253,7 @@ namespace Rule
         /// </summary>
         /// <param name="strText">待解密的字符串</param>
         /// <param name="sDecrKey">解密密钥,要求为8位,和加密密钥相同</param>
-        /// <returns>解密成功返回解密后的字符串</returns>
+        /// <returns>解密成功返回解密后的字符串，失败时抛出CryptographicException</returns>
         public static string DesDecrypt(string strText, string sDecrKey)
         {
             byte[] byKey = null;
@@ -275,7 +275,7 @@ namespace Rule
             catch (System.Exception err)
             {
                 string strErr = "error:" + err.Message + "\r";
-                return strErr;
+                throw new CryptographicException(strErr, err);
             }
         }
     }
