@@ -22,7 +22,6 @@ internal static class Program
 			Console.WriteLine("usage: Host.exe <rule assembly> <robot program .bas>");
 			return 1;
 		}
-		// Both paths are taken in full first.
 		string rulePath = Path.GetFullPath(args[0]);
 		QBasic basic = new QBasic();
 		basic.CodePath = Path.GetFullPath(args[1]);

@@ -44,9 +44,8 @@ namespace NSTRSS.GameLib
 	/// <summary>The match clock: it counts only while it runs, and the host advances it.</summary>
 	public class CLSTime
 	{
-		/// <summary>The match time when a rule sets none.</summary>
-		public const long DefaultMatchTime = 180000L;
-		public long MatchTime = DefaultMatchTime;
+		/// <summary>180000 ms when a rule sets none.</summary>
+		public long MatchTime = 180000L;
 		public enumTimeState TimeState = enumTimeState.Stop;
 		public event TimeArravedHandle TimeArraved;
 		private long m_Time;
