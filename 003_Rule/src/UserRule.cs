@@ -66,12 +66,12 @@ namespace Rule
                     if (Owner.Scene.AllSceneObjects.RenderObjects[i] is CLSIdentifyPoint)
                     {
                         CLSIdentifyPoint point = (CLSIdentifyPoint)Owner.Scene.AllSceneObjects.RenderObjects[i];
-                        if (point.PointType == IdentifyPointType.StartPoint)
+                        if (point.PointType == IdentifyPointType.Start)
                         {
                             StartLeaved = new IdentifyPointStateChangeHandler(StartPoint_Leaved);
                             point.OnIdentifyPointStateChange += StartLeaved;
                         }
-                        else if (point.PointType == IdentifyPointType.EndPoint)
+                        else if (point.PointType == IdentifyPointType.End)
                         {
                             StopArraved = new IdentifyPointStateChangeHandler(EndPoint_Arraved);
                             point.OnIdentifyPointStateChange += StopArraved;
@@ -92,11 +92,11 @@ namespace Rule
                     if (Owner.Scene.AllSceneObjects.RenderObjects[i] is CLSIdentifyPoint)
                     {
                         CLSIdentifyPoint point = (CLSIdentifyPoint)Owner.Scene.AllSceneObjects.RenderObjects[i];
-                        if (point.PointType == IdentifyPointType.StartPoint)
+                        if (point.PointType == IdentifyPointType.Start)
                         {
                             point.OnIdentifyPointStateChange -= StartLeaved;
                         }
-                        else if (point.PointType == IdentifyPointType.EndPoint)
+                        else if (point.PointType == IdentifyPointType.End)
                         {
                             point.OnIdentifyPointStateChange -= StopArraved;
                         }
@@ -128,7 +128,7 @@ namespace Rule
                     WriteResult(Owner, robot);
                 }
             }
-            Owner.Time.TimeState = enumTimeState.stop;
+            Owner.Time.TimeState = enumTimeState.Stop;
         }
         /// <summary>
         /// 写入结果

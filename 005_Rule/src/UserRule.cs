@@ -75,13 +75,13 @@ namespace Rule
 				{
 					if(Owner.Scene.AllSceneObjects.RenderObjects[i] is CLSIdentifyPoint)
 					{
-						if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.StartIdentifyPoint)
+						if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.Start)
 						{
 							StartLeaved = new IdentifyPointStateChangeHandler(StartPoint_Leaved);
 							
 							((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).OnIdentifyPointStateChange += StartLeaved;
 						}
-						else if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.StopIdentifyPoint)
+						else if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.End)
 						{
 							// The handler is kept in a field so DeleteEvent can unsubscribe the
 							// same delegate. If DeleteEvent runs before CreateEvent, it removes
@@ -103,12 +103,12 @@ namespace Rule
 				{
 					if(Owner.Scene.AllSceneObjects.RenderObjects[i] is CLSIdentifyPoint)
 					{
-						if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.StartIdentifyPoint)
+						if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.Start)
 						{
 							(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i]))).OnIdentifyPointStateChange -= StartLeaved;
 						
 						}
-						else if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.StopIdentifyPoint)
+						else if(((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).PointType == IdentifyPointType.End)
 						{
 							((CLSIdentifyPoint)(Owner.Scene.AllSceneObjects.RenderObjects[i])).OnIdentifyPointStateChange -=  StopArraved;
 						}
@@ -135,11 +135,11 @@ namespace Rule
 				{
 					case ActionState.Inactive:
 						break;
-					case ActionState.Entered:
+					case ActionState.Entering:
 						break;
-					case ActionState.Leaved:
+					case ActionState.Leaving:
 						break;
-					case ActionState.Arraved:
+					case ActionState.Arrived:
 						break;
 					default:
 						break;
@@ -156,7 +156,7 @@ namespace Rule
 
 			switch(state)
 			{
-				case ActionState.Arraved:
+				case ActionState.Arrived:
 					// Every robot in the scene is closed, not only the one that arrived, and then
 					// the timer is stopped.
 					for(int i=0;i<Owner.Scene.AllSceneObjects.RenderObjects.Count;i++)

@@ -9,7 +9,7 @@ namespace NSTRSS.GameLib
 
 	public delegate void TimeArravedHandle(object sender, EventArgs e);
 
-	public enum enumTimeState { Run, Stop, stop = Stop }
+	public enum enumTimeState { Run, Stop }
 
 	public class CLSGame
 	{

@@ -1,16 +1,15 @@
 // Stand-in for the simulator host's scene objects (NSTRSS.RobotGraphic). The host is a whole program and
 // is not rebuilt here: this holds the members that the rule plug-ins call, and one call each through which
-// the host reports what happens in the scene. The rules were written against several versions of the
-// host, so the enums hold every name that they use, each extra name an alias of one value.
+// the host reports what happens in the scene.
 namespace NSTRSS.RobotGraphic
 {
 	public delegate void IdentifyPointStateChangeHandler(CLSIdentifyPoint sender, object arriveObj, ActionState arriveObjState);
 
 	public delegate void FirePutOffHandler(CLSFire fire, CLSRobot robot);
 
-	public enum IdentifyPointType { Start, StartPoint = Start, StartIdentifyPoint = Start, Middle, End, EndPoint = End, StopIdentifyPoint = End }
+	public enum IdentifyPointType { Start, Middle, End }
 
-	public enum ActionState { Inactive, Entering, Entered = Entering, Leaving, Leaved = Leaving, Arrived, Arraved = Arrived, Back }
+	public enum ActionState { Inactive, Entering, Leaving, Arrived, Back }
 
 	public class CLSRenderObject
 	{
