@@ -6,15 +6,15 @@ namespace Rule
     {
         public static void ShowInfoBoard(string s, double showTime)
         {
-            frm_GameInfoBoard t = frm_GameInfoBoard.GetInstance();
-            t.Top = (int)((Screen.PrimaryScreen.Bounds.Height - t.Height) * 0.5);
-            t.Opacity = 100.0;
-            t.Info = s;
-            t.ShowTime = showTime;
-            t.timer1.Enabled = true;
-            t.TopMost = true;
-            t.Visible = true;
-            t.Show();
+            frm_GameInfoBoard board = frm_GameInfoBoard.GetInstance();
+            board.Top = (int)((Screen.PrimaryScreen.Bounds.Height - board.Height) * 0.5);
+            board.Opacity = 100.0;
+            board.Info = s;
+            board.ShowTime = showTime;
+            board.timer1.Enabled = true;
+            board.TopMost = true;
+            board.Visible = true;
+            board.Show();
         }
     }
 }
