@@ -10,7 +10,7 @@ namespace Rule
         public static string DesEncrypt(string strText, string strEncrKey)
         {
             byte[] byKey = null;
-            byte[] IV = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
+            byte[] IV = new byte[] { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
             try
             {
                 byKey = Encoding.UTF8.GetBytes(strEncrKey.Substring(0, 8));
@@ -31,7 +31,7 @@ namespace Rule
         public static string DesDecrypt(string strText, string sDecrKey)
         {
             byte[] byKey = null;
-            byte[] IV = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
+            byte[] IV = new byte[] { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
             byte[] inputByteArray = new byte[strText.Length];
             try
             {

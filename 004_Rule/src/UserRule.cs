@@ -41,7 +41,7 @@ namespace Rule
         private long m_fireOffTime = 0L;
         private bool m_isBack = false;
         private const int TIMETOFIRE = 6500;
-        private const int TIMETOHOME = 0x2af8;
+        private const int TIMETOHOME = 11000;
         private long m_backTime = 0L;
         private int m_PointChecked = 0;
         private bool m_showDlg = true;
@@ -68,7 +68,7 @@ namespace Rule
             Owner.SetNormalMotorRoundPerSec(50);
             Owner.SetWheelRaidus(2.25f);
             Owner.SetWheelWidth(0f);
-            Owner.SetMatchTime(45000L);
+            Owner.SetMatchTime(MATCHTIME);
             IsSetFinish = true;
             return this.Owner;
         }
@@ -97,7 +97,7 @@ namespace Rule
                                 CLSIdentifyPoint p = (CLSIdentifyPoint)this.Owner.Scene.AllSceneObjects.RenderObjects[i];
                                 if (this.PointPass == null)
                                 {
-                                    this.PointPass = new IdentifyPointStateChangeHandler(this.MiddenPoint_Passed);
+                                    this.PointPass = new IdentifyPointStateChangeHandler(this.MiddlePoint_Passed);
                                 }
                                 p.OnIdentifyPointStateChange += this.PointPass;
                                 p.IsActive = true;
@@ -126,14 +126,7 @@ namespace Rule
             }
             catch (Exception ex)
             {
-                MessageBox.Show(string.Concat(new string[]
-				{
-					ex.Message,
-					"\n",
-					ex.Source,
-					"\n",
-					ex.StackTrace
-				}));
+                MessageBox.Show(ex.Message + "\n" + ex.Source + "\n" + ex.StackTrace);
             }
         }
         public void DeleteEvent()
@@ -248,15 +241,15 @@ namespace Rule
         }
         private void CheckOutofRangeTimeOut()
         {
-            long time_ = this.Owner.Time.GetTime();
+            long time = this.Owner.Time.GetTime();
             if (this.IsOutofRange(this.m_outState))
             {
                 this.m_outTimesStep++;
                 if (this.m_TimeOut == 0L)
                 {
-                    this.m_TimeOut = time_;
+                    this.m_TimeOut = time;
                 }
-                else if (time_ - this.m_TimeOut >= 1000L)
+                else if (time - this.m_TimeOut >= OUTTIME)
                 {
                     this.ShowMessage("脱离轨迹，不能按时返回！评测时候将被评为失败");
                     this.m_showDlg = false;
@@ -274,7 +267,7 @@ namespace Rule
         {
             this.Owner.StopSimulation();
         }
-        private void MiddenPoint_Passed(CLSIdentifyPoint sender, object arriveObj, ActionState arriveObjState)
+        private void MiddlePoint_Passed(CLSIdentifyPoint sender, object arriveObj, ActionState arriveObjState)
         {
             if (arriveObjState == ActionState.Entering)
             {
@@ -333,8 +326,8 @@ namespace Rule
             }
             else
             {
-                result = (float)(50L + (20L - t) * 10L);
-                result = (float)((int)Math.Floor((double)(result * 100f)));
+                result = 50L + (20L - t) * 10L;
+                result = (int)Math.Floor(result * 100f);
                 result /= 100f;
             }
             if (result < 60f)
@@ -381,9 +374,6 @@ namespace Rule
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.Message + "\n" + ex.StackTrace);
-            }
-            finally
-            {
             }
         }
         public int[] GetResults(string sFile)
@@ -456,16 +446,7 @@ namespace Rule
             string strMinute = (minute < 10L) ? ("0" + minute.ToString()) : minute.ToString();
             string strSecond = (second < 10L) ? ("0" + second.ToString()) : second.ToString();
             string strMSecond = (milliSecond < 10L) ? ("0" + milliSecond.ToString()) : milliSecond.ToString();
-            return string.Concat(new string[]
-			{
-				strHour,
-				":",
-				strMinute,
-				":",
-				strSecond,
-				":",
-				strMSecond
-			});
+            return strHour + ":" + strMinute + ":" + strSecond + ":" + strMSecond;
         }
         private void ShowMessage(string sMsg)
         {

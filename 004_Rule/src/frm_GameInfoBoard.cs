@@ -61,13 +61,13 @@ namespace Rule
             this.label2.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.label2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.label2.Font = new System.Drawing.Font("宋体", 14f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
-            this.label2.Location = new System.Drawing.Point(0, 0x18);
+            this.label2.Location = new System.Drawing.Point(0, 24);
             this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(408, 0x76);
+            this.label2.Size = new System.Drawing.Size(408, 118);
             this.label2.TabIndex = 3;
             this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
-            base.ClientSize = new System.Drawing.Size(0x12c, 100);
+            base.ClientSize = new System.Drawing.Size(300, 100);
             base.Controls.Add(this.label2);
             base.Controls.Add(this.label1);
             base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
