@@ -129,9 +129,7 @@ namespace Rule
 		/// </summary>
 		private void StartPoint_Leaved(CLSIdentifyPoint sender,object arriveObj,ActionState arriveObjState)
 			{
-				ActionState state = arriveObjState;
-
-				switch(state)
+				switch(arriveObjState)
 				{
 					case ActionState.Inactive:
 						break;
@@ -152,9 +150,7 @@ namespace Rule
 		private IdentifyPointStateChangeHandler StopArraved = null;
 		private void EndPoint_Arraved(CLSIdentifyPoint sender,object arriveObj,ActionState arriveObjState)
 		{
-			ActionState state = arriveObjState;
-
-			switch(state)
+			switch(arriveObjState)
 			{
 				case ActionState.Arrived:
 					// Every robot in the scene is closed, not only the one that arrived, and then
