@@ -402,11 +402,11 @@ namespace QBTree
 			}
 			if (_ElseParts != null)
 			{
-				foreach (object item2 in _ElseParts)
+				foreach (object item in _ElseParts)
 				{
-					if (item2 != null)
+					if (item != null)
 					{
-						((CLSStatement)item2).Dispose();
+						((CLSStatement)item).Dispose();
 					}
 				}
 				_ElseParts.Clear();

@@ -232,7 +232,6 @@ namespace QBTree
 			char tmpChar=(char)32;//用于临时存放getChr函数返回的字符。
 			int_line = 1;//m_Codes集合的索引
 			int tmpindex = 0;//用于getChr函数的参数int_ChrIndex
-			char[] tmpstr=new char[30];//用于存放getstrWord函数返回的单词
 			string tmpCode = "";//用于保存m_Codes集合的某一项语句。
 			string tmpWord="";  //用于保存当前语句的关词
 			string basePath=AppDomain.CurrentDomain.BaseDirectory; //获得当前目录
@@ -303,8 +302,7 @@ namespace QBTree
 						tmpWord = GetstrWord(m_Codes[int_line-1].ToString(),ref tmpindex);//取出第一个词
 						if(tmpWord == "dim")//如果词为dim
 						{
-							ArrayList tmparraylist = new ArrayList();
-							tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
+							ArrayList tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
 							if(tmparraylist.Count!=0)
 								objSub.Various.AddRange(tmparraylist);
 							int_line ++;
@@ -429,8 +427,7 @@ namespace QBTree
 						tmpWord = GetstrWord(m_Codes[int_line-1].ToString(),ref tmpindex);//取出第一个词
 						if(tmpWord == "dim")//如果词为dim
 						{
-							ArrayList tmparraylist = new ArrayList();
-							tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
+							ArrayList tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
 							if(tmparraylist.Count!=0)
 								objFun.Various.AddRange(tmparraylist);
 							int_line ++;
@@ -474,8 +471,7 @@ namespace QBTree
 				}
 				else if(tmpWord == "dim")//如果词为dim
 				{
-					ArrayList tmparraylist = new ArrayList();
-					tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
+					ArrayList tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
 					if(tmparraylist.Count!=0 && objMain!=null)
 						objMain.Various.AddRange(tmparraylist);
 					int_line ++;
@@ -540,7 +536,6 @@ namespace QBTree
 			// rather than code, and so does the Expression of a call whose name is followed by "(".
 			// Comments and DIM lines return null because they produce no statement.
 			int index = 0;
-			char[] str = new char[30];
 			string word = "";
 			CLSIFState objIFState;
 			CLSForState objForState;
@@ -938,8 +933,7 @@ namespace QBTree
 			}
 			else if(word == "dim")  //判断是否为dim语句
 			{
-				ArrayList tmparraylist = new ArrayList();
-				tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
+				ArrayList tmparraylist = GetDefVars(m_Codes[int_line-1].ToString());
 				if(tmparraylist.Count!=0)
 					m_Fun.Various.AddRange(tmparraylist);
 				int_line ++;
@@ -1616,7 +1610,6 @@ namespace QBTree
 			// null if the first character is not a word character. The 30-char buffer holds the
 			// word plus its terminator, so a word has at most 29 characters.
 			int index = 0;
-			int chr_length = code.Length;
 			char[] str=new char[30];
 			char t=Getchc(ref int_ChrIndex,code);
 			if((t>=65 && t<=90)||(t>=97 && t<=122) || t=='_' || (t>=48 && t<=57))
@@ -1648,7 +1641,6 @@ namespace QBTree
 			// Uses the same scan as GetstrWord, but the index is passed by value, so the caller's
 			// position does not move.
 			int index = 0;
-			int chr_length = code.Length;
 			char[] str=new char[30];
 			char t=Getchc(ref int_ChrIndex,code);
 			if((t>=65 && t<=90)||(t>=97 && t<=122) || t=='_' || (t>=48 && t<=57))
