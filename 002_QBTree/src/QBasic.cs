@@ -1008,24 +1008,27 @@ namespace QBTree
 				return tmpNomalState;
 			}
 
-			else if(IsTypeKey(code[index-1]) != '\0' && Getchc(ref index,code) == '(')       //判断是否自定义函数
+			else if(IsTypeKey(code[index-1]) != '\0' && code.Substring(index).StartsWith("("))       //判断是否自定义函数
 			{
-				tmpNomalState = new CLSStatement();
-				tmpNomalState.FunctionName = word;
-				// Removes every occurrence of the suffix character from the stored line.
-				tmpNomalState.Code = ((string)m_Codes[int_line - 1]).Replace(code[index-1].ToString(),"");
-				if(m_clsPrevState!=null)
-					tmpNomalState.PrevStatement = m_clsPrevState;
-				if(tmpNomalState.PrevStatement!=null)
+				if(Getchc(ref index,code) == '(')
 				{
-					tmpNomalState.PrevStatement.NextStatement = tmpNomalState;
+					tmpNomalState = new CLSStatement();
+					tmpNomalState.FunctionName = word;
+					// Removes every occurrence of the suffix character from the stored line.
+					tmpNomalState.Code = ((string)m_Codes[int_line - 1]).Replace(code[index-1].ToString(),"");
+					if(m_clsPrevState!=null)
+						tmpNomalState.PrevStatement = m_clsPrevState;
+					if(tmpNomalState.PrevStatement!=null)
+					{
+						tmpNomalState.PrevStatement.NextStatement = tmpNomalState;
+					}
+					tmpNomalState.Owner = parent;
+					tmpNomalState.ID = int_line-1;
+					tmpNomalState.LineNo = int_line;
+					m_clsPrevState = tmpNomalState;
+					int_line ++;
+					return tmpNomalState;
 				}
-				tmpNomalState.Owner = parent;
-				tmpNomalState.ID = int_line-1;
-				tmpNomalState.LineNo = int_line;
-				m_clsPrevState = tmpNomalState;
-				int_line ++;
-				return tmpNomalState;
 			}
 			else
 			{
